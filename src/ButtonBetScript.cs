@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Led;
+using static Led;
 
 public class ButtonBetScript : MonoBehaviour
 {
