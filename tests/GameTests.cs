@@ -111,11 +111,22 @@ public class GameTests : IDisposable
 	{
 		var scene = Start ();
 		scene.Bet (7);
-		Touch (scene, scene.game.btnPlayTouch, 7);
+		// The first spin steps forward from lamp 0, the next one back from lamp 6.
+		int FirstStep (int seed)
+		{
+			Random.InitState (seed);
+			scene.game.btnPlayTouch ();
+			while (scene.RingLit.Count == 0)
+				Scene.Step (GameScene.FrameTime);
+			var lamp = scene.RingLit [0];
+			scene.RunUntilIdle ();
+			return lamp;
+		}
+		Assert.Equal (1, FirstStep (7));
 		Assert.Equal (new[] { (int)Led.ItemTag.tag_Small_Apple }, scene.RingLit);
 		Assert.Equal (2, scene.game.userBonusWin);
 		Touch (scene, scene.game.btnPlayTouch);
-		Touch (scene, scene.game.btnPlayTouch, 0);
+		Assert.Equal (5, FirstStep (0));
 		Assert.Equal (new[] { (int)Led.ItemTag.tag_Small_77 }, scene.RingLit);
 		Assert.Equal (0, scene.game.userBonusWin);
 		Assert.Equal (500, scene.game.userPoint);
@@ -210,6 +221,7 @@ public class GameTests : IDisposable
 		var scene = Start (("userPoint", 1));
 		scene.Bet (0);
 		Touch (scene, scene.game.btnPlayTouch, 7);
+		scene.Bet (1);
 		Assert.True (GameScene.Shown (scene.game.btnInsert));
 		Assert.False (GameScene.Shown (scene.game.btnPlay));
 		Assert.Contains ("ad: ", Output (scene.game.ButtonInsertTouch));
@@ -279,7 +291,7 @@ public class GameTests : IDisposable
 		Assert.Equal (3, scene.RowCount);
 		Assert.True (scene.Row (2).isHeader);
 		Assert.Equal ("ActionBot", scene.Row (0).GetComponent<Image> ().sprite.name);
-		Assert.Equal ("Card Match", scene.Row (1).txtTitle.text);
+		Assert.Equal ("Lucky Reels,Card Match", scene.Row (0).txtTitle.text + "," + scene.Row (1).txtTitle.text);
 		Assert.Equal ("Turn two cards and find the pairs", scene.Row (1).txtDes.text);
 		Assert.Equal (64, scene.Row (1).imgIcon.sprite.texture.height);
 		Assert.Equal ("open market://details?id=com.example.cardmatch\n", Output (scene.Row (1).ButtonMoreItemTouch));
