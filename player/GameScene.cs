@@ -24,8 +24,9 @@ public sealed class GameScene
 		var bet = new GameObject ("ButtonNewBet");
 		bet.AddComponent<Button> ();
 		bet.AddComponent<AudioSource> ();
-		bet.AddComponent<ButtonBetScript> ().txtMoney = Make<Text> ("Money", bet.transform);
-		bet.GetComponent<ButtonBetScript> ().txtMoney.text = "0";
+		var money = Make<Text> ("Money", bet.transform);
+		money.text = "0";
+		bet.AddComponent<ButtonBetScript> ().txtMoney = money;
 		Resources.Register ("Prefabs/ButtonNewBet", bet);
 
 		var more = new GameObject ("ButtonMore");
@@ -113,14 +114,16 @@ public sealed class GameScene
 
 	public ButtonMoreScript Row (int index) => game.more_Canvas.transform.GetChild (index).GetComponent<ButtonMoreScript> ();
 
-	public static string Symbol (int bet) => ((Led.ItemTag)((int)Led.ItemTag.tag_Bar + bet)).ToString ().Substring (4);
+	static string Name (Led.ItemTag tag) => tag.ToString ().Substring (4);
+
+	public static string Symbol (int bet) => Name (Led.ItemTag.tag_Bar + bet);
 
 	public string Screen ()
 	{
 		var text = new StringBuilder ();
 		text.AppendLine ($"credit {game.txtCredit.text}   win {game.txtBonusWin.text}   result {game.txtResult.text}");
 		text.AppendLine ("bets    " + string.Join ("  ", Bets.Select ((b, i) => $"{i} {Symbol (i)} {b.txtMoney.text}")));
-		text.AppendLine ("ring    lit " + string.Join (", ", RingLit.Select (i => $"{i} {((Led.ItemTag)i).ToString ().Substring (4)}")));
+		text.AppendLine ("ring    lit " + string.Join (", ", RingLit.Select (i => $"{i} {Name ((Led.ItemTag)i)}")));
 		text.AppendLine ("results lit " + string.Join (", ", ResultLit.Select (i => $"{i} {Symbol (i)}")));
 		text.AppendLine ($"big/small {(Shown (game.btnBig) ? "shown" : "hidden")}   insert {(Shown (game.btnInsert) ? "shown" : "hidden")}");
 		for (int i = RowCount - 1; i >= 0 && MoreOpen; i--) {

@@ -36,6 +36,16 @@ public class GameTests : IDisposable
 		return scene;
 	}
 
+	// A new game with one tap on each given bet button, then a spin on the seeded draw.
+	static GameScene SpinAfterBets (int seed, params int[] bets)
+	{
+		var scene = Start ();
+		foreach (var bet in bets)
+			scene.Bet (bet);
+		Touch (scene, scene.game.btnPlayTouch, seed);
+		return scene;
+	}
+
 	static void Touch (GameScene scene, Action handler, int seed = 0)
 	{
 		Random.InitState (seed);
@@ -93,11 +103,7 @@ public class GameTests : IDisposable
 	[Fact]
 	public void SpinLandsOnTheDrawAndPaysTheMultiplierTimesThatSymbolsStake ()
 	{
-		var scene = Start ();
-		scene.Bet (1);
-		for (int i = 0; i < 3; i++)
-			scene.Bet (7);
-		Touch (scene, scene.game.btnPlayTouch, 3);
+		var scene = SpinAfterBets (3, 1, 7, 7, 7);
 		Assert.Equal (new[] { (int)Led.ItemTag.tag_Big_Apple3 }, scene.RingLit);
 		Assert.Equal (new[] { 7 }, scene.ResultLit);
 		Assert.Equal (5 * 3, scene.game.userBonusWin);
@@ -150,10 +156,7 @@ public class GameTests : IDisposable
 	public void BonusRoundsPayEachExtraLampAndThenEnd ()
 	{
 		foreach (var (seed, landing, landingPay) in new[] { (146, 4, 100), (1, 5, 5), (50, 10, 0) }) {
-			var scene = Start ();
-			for (int i = 0; i < 8; i++)
-				scene.Bet (i);
-			Touch (scene, scene.game.btnPlayTouch, seed);
+			var scene = SpinAfterBets (seed, 0, 1, 2, 3, 4, 5, 6, 7);
 			Assert.False (scene.game.isRunning);
 			Assert.Contains (landing, scene.RingLit);
 			Assert.InRange (scene.RingLit.Count, 3, 5);
@@ -164,10 +167,7 @@ public class GameTests : IDisposable
 	[Fact]
 	public void ChangeWithXiPaysNothing ()
 	{
-		var scene = Start ();
-		for (int i = 0; i < 8; i++)
-			scene.Bet (i);
-		Touch (scene, scene.game.btnPlayTouch, 8);
+		var scene = SpinAfterBets (8, 0, 1, 2, 3, 4, 5, 6, 7);
 		Assert.Equal (new[] { (int)Led.ItemTag.tag_Change }, scene.RingLit);
 		Assert.Empty (scene.ResultLit);
 		Assert.Equal (0, scene.game.userBonusWin);
@@ -176,9 +176,7 @@ public class GameTests : IDisposable
 	[Fact]
 	public void APendingWinIsBankedByPlayOrByABetTouchWithoutASpin ()
 	{
-		var scene = Start ();
-		scene.Bet (7);
-		Touch (scene, scene.game.btnPlayTouch, 7);
+		var scene = SpinAfterBets (7, 7);
 		Touch (scene, scene.game.btnPlayTouch, 0);
 		Assert.Equal (new[] { (int)Led.ItemTag.tag_Small_Apple }, scene.RingLit);
 		Assert.Equal (501, scene.game.userPoint);
@@ -192,9 +190,7 @@ public class GameTests : IDisposable
 	[Fact]
 	public void BigSmallDoublesARightGuessAndLosesAWrongOne ()
 	{
-		var scene = Start ();
-		scene.Bet (7);
-		Touch (scene, scene.game.btnPlayTouch, 7);
+		var scene = SpinAfterBets (7, 7);
 		Touch (scene, scene.game.ButtonBigTouch, 1);
 		Assert.Equal (4, scene.game.userBonusWin);
 		Assert.Equal (new[] { 1, 2 }, scene.ResultLit);
@@ -207,9 +203,7 @@ public class GameTests : IDisposable
 	[Fact]
 	public void ARestartKeepsCreditWithTheUnbankedWinAndTheBest ()
 	{
-		var scene = Start ();
-		scene.Bet (7);
-		Touch (scene, scene.game.btnPlayTouch, 7);
+		var scene = SpinAfterBets (7, 7);
 		scene = Start ();
 		Assert.Equal ("501", scene.game.txtCredit.text);
 		Assert.Equal (501, PlayerPrefs.GetInt ("bestValue"));
