@@ -105,5 +105,6 @@ public class ButtonMoreScript : MonoBehaviour
 		// Uses the whole downloaded texture, pivoted at its bottom-left corner.
 		Sprite mySprite = Sprite.Create (www.texture, new Rect (0, 0, www.texture.width, www.texture.height), new Vector2 (0, 0));
 		imgIcon.GetComponent<Image> ().sprite = mySprite;
+		www.Dispose ();
 	}
 }

@@ -444,18 +444,17 @@ public class GameScript : AdScript
 		shotCount--;
 
 		currentTag = nextTag;
-		// On the last shot, LastShot clears isRunning after 1.9 s. GetResult still runs below for
-		// this lamp while isRunning is true, so the end-of-round effects are left to LastShot's
-		// call.
+		// On the last shot, LastShot clears isRunning after 1.9 s and pays this lamp in its
+		// GetResult call, with the end-of-round effects. Earlier shots are paid here.
 		if (shotCount == 0) { // if last shot->turn off
 			StartCoroutine (LastShot (1.9f));
 		}
 		GameObject ledNext = ledCenterItems [(int)currentTag];
 		ledNext.GetComponent<Led> ().TurnON ();
 
-		GetResult ();
-
 		if (shotCount > 0) {
+			GetResult ();
+
 			while (currentTag == nextTag)
 				GetNextTag ();
 			

@@ -85,6 +85,7 @@ public class XMLParse : MonoBehaviour
 	{
 		WWW www = new WWW("http://moregames.example/moregames/games.xml");
 		yield return www;
-		parseXMLFromString(www.text);
+		if (string.IsNullOrEmpty(www.error))
+			parseXMLFromString(www.text);
 	}
 }

@@ -274,16 +274,25 @@ namespace UnityEngine
 	}
 
 	// A real HTTP GET; HttpClient takes the proxy from http_proxy.
-	public sealed class WWW
+	public sealed class WWW : IDisposable
 	{
+		readonly HttpClient client = new HttpClient ();
 		readonly Task<byte[]> download;
 
 		public WWW (string url)
 		{
-			download = new HttpClient ().GetByteArrayAsync (url);
+			download = client.GetByteArrayAsync (url);
 		}
 
 		internal bool isDone => download.IsCompleted;
+
+		// Null when the download succeeded.
+		public string error => download.IsCompletedSuccessfully ? null : download.Exception?.InnerException.Message ?? "cancelled";
+
+		public void Dispose ()
+		{
+			client.Dispose ();
+		}
 
 		byte[] bytes => download.IsCompletedSuccessfully ? download.Result : Array.Empty<byte> ();
 

@@ -162,6 +162,11 @@ public class GameTests : IDisposable
 			Assert.InRange (scene.RingLit.Count, 3, 5);
 			Assert.True (scene.game.userBonusWin > landingPay);
 		}
+		// Stakes on the bar and the apple alone pay fixed multiples. Seed 230 lands on a change
+		// and shoots the small bell, the small watermelon and last the big apple 2, paid once.
+		var lastShot = SpinAfterBets (230, 0, 7);
+		Assert.Equal (new[] { 0, 9, 10, 11 }, lastShot.RingLit);
+		Assert.Equal (5, lastShot.game.userBonusWin);
 	}
 
 	[Fact]
