@@ -90,19 +90,19 @@ public class GameScript : AdScript
 		ledCenterItems.Add (bell);
 
 		for (int i = 0; i < 7; i++) {
-			GameObject smlAppleOne = (GameObject)Instantiate (Resources.Load ("Prefabs/LEDItem", typeof(GameObject)), new Vector2 (-3.75f + i * 1.25f, 2.12f), Quaternion.identity);
-			smlAppleOne.GetComponent<Led> ().currentTag = Led.ItemTag.tag_Small_Apple + i;
-			ledCenterItems.Add (smlAppleOne);
+			GameObject ledItem = (GameObject)Instantiate (Resources.Load ("Prefabs/LEDItem", typeof(GameObject)), new Vector2 (-3.75f + i * 1.25f, 2.12f), Quaternion.identity);
+			ledItem.GetComponent<Led> ().currentTag = Led.ItemTag.tag_Small_Apple + i;
+			ledCenterItems.Add (ledItem);
 		}
 
-		GameObject tag_Big_Watermelon = (GameObject)Instantiate (Resources.Load ("Prefabs/LEDItem", typeof(GameObject)), new Vector2 (4.23f, 2.12f), Quaternion.identity);
-		tag_Big_Watermelon.GetComponent<Led> ().currentTag = Led.ItemTag.tag_Big_Watermelon;
-		ledCenterItems.Add (tag_Big_Watermelon);
+		GameObject watermelon = (GameObject)Instantiate (Resources.Load ("Prefabs/LEDItem", typeof(GameObject)), new Vector2 (4.23f, 2.12f), Quaternion.identity);
+		watermelon.GetComponent<Led> ().currentTag = Led.ItemTag.tag_Big_Watermelon;
+		ledCenterItems.Add (watermelon);
 
 		for (int i = 0; i < 3; i++) {
-			GameObject smlAppleOne = (GameObject)Instantiate (Resources.Load ("Prefabs/LEDItem", typeof(GameObject)), new Vector2 (4.23f, 1.78f - i), Quaternion.identity);	
-			smlAppleOne.GetComponent<Led> ().currentTag = Led.ItemTag.tag_Big_77 + i;	
-			ledCenterItems.Add (smlAppleOne);	
+			GameObject ledItem = (GameObject)Instantiate (Resources.Load ("Prefabs/LEDItem", typeof(GameObject)), new Vector2 (4.23f, 1.78f - i), Quaternion.identity);	
+			ledItem.GetComponent<Led> ().currentTag = Led.ItemTag.tag_Big_77 + i;	
+			ledCenterItems.Add (ledItem);	
 		} 	
 
 		GameObject orange = (GameObject)Instantiate (Resources.Load ("Prefabs/LEDItem", typeof(GameObject)), new Vector2 (4.23f, -0.58f), Quaternion.identity);
@@ -110,9 +110,9 @@ public class GameScript : AdScript
 		ledCenterItems.Add (orange);
 
 		for (int i = 0; i < 7; i++) {
-			GameObject smlAppleOne = (GameObject)Instantiate (Resources.Load ("Prefabs/LEDItem", typeof(GameObject)), new Vector2 (3.75f - i * 1.25f, -0.58f), Quaternion.identity);
-			smlAppleOne.GetComponent<Led> ().currentTag = Led.ItemTag.tag_Small_Coconut + i;
-			ledCenterItems.Add (smlAppleOne);
+			GameObject ledItem = (GameObject)Instantiate (Resources.Load ("Prefabs/LEDItem", typeof(GameObject)), new Vector2 (3.75f - i * 1.25f, -0.58f), Quaternion.identity);
+			ledItem.GetComponent<Led> ().currentTag = Led.ItemTag.tag_Small_Coconut + i;
+			ledCenterItems.Add (ledItem);
 		}
 
 		GameObject star = (GameObject)Instantiate (Resources.Load ("Prefabs/LEDItem", typeof(GameObject)), new Vector2 (-4.23f, -0.58f), Quaternion.identity);
@@ -120,9 +120,9 @@ public class GameScript : AdScript
 		ledCenterItems.Add (star);
 
 		for (int i = 0; i < 3; i++) {
-			GameObject smlAppleOne = (GameObject)Instantiate (Resources.Load ("Prefabs/LEDItem", typeof(GameObject)), new Vector2 (-4.23f, -0.22f + i), Quaternion.identity);
-			smlAppleOne.GetComponent<Led> ().currentTag = Led.ItemTag.tag_Small_Star + i;
-			ledCenterItems.Add (smlAppleOne);
+			GameObject ledItem = (GameObject)Instantiate (Resources.Load ("Prefabs/LEDItem", typeof(GameObject)), new Vector2 (-4.23f, -0.22f + i), Quaternion.identity);
+			ledItem.GetComponent<Led> ().currentTag = Led.ItemTag.tag_Small_Star + i;
+			ledCenterItems.Add (ledItem);
 		} 
 
 		for (int i = 0; i < ledCenterItems.Count; i++) {
