@@ -137,11 +137,11 @@ public class GameScript : AdScript
 		for (int i = 0; i < 8; i++) {
 			Button aButton = (Button)Instantiate (Resources.Load ("Prefabs/ButtonNewBet", typeof(Button)), new Vector2 (-3.5f + i, -3.3f), Quaternion.identity);
 			aButton.transform.SetParent (hud_Canvas.transform);
-			aButton.GetComponent<ButtonBetScript>().currentTag = Led.ItemTag.tag_Big_Apple4 + 1 + i;
+			aButton.GetComponent<ButtonBetScript>().currentTag = Led.ItemTag.tag_Bar + i;
 			arrayBetButtons.Add (aButton);
 
 			GameObject newLed = (GameObject)Instantiate (Resources.Load ("Prefabs/LEDItem", typeof(GameObject)), new Vector2 (-3.5f + i, -2.1f), Quaternion.identity);
-			newLed.GetComponent<Led>().currentTag = Led.ItemTag.tag_Big_Apple4 + 1 + i;
+			newLed.GetComponent<Led>().currentTag = Led.ItemTag.tag_Bar + i;
 			ledResultItems.Add (newLed);
 			newLed.GetComponent<Led> ().TurnOFF ();
 		}
@@ -283,10 +283,10 @@ public class GameScript : AdScript
 
 				// Steps one lamp in the spin direction and wraps around the 24 ring indices,
 				// 0..23.
-				currentTag = (Led.ItemTag)((int)currentTag + rotationVec);
-				if ((int)currentTag > 23) {
+				currentTag = currentTag + rotationVec;
+				if (currentTag > Led.ItemTag.tag_Big_Apple4) {
 					currentTag = Led.ItemTag.tag_Small_Bell;
-				} else if ((int)currentTag < 0) {
+				} else if (currentTag < Led.ItemTag.tag_Small_Bell) {
 					currentTag = Led.ItemTag.tag_Big_Apple4;
 				}
 				
@@ -370,9 +370,9 @@ public class GameScript : AdScript
 		// Walks lamp by lamp in the spin direction, every 0.1 s, until the walk reaches the
 		// nextTag already chosen. The lamps it passes stay lit until the walk ends.
 		currentTag = currentTag + rotationVec;
-		if ((int)currentTag > 23) {
+		if (currentTag > Led.ItemTag.tag_Big_Apple4) {
 			currentTag = Led.ItemTag.tag_Small_Bell;
-		} else if ((int)currentTag < 0) {
+		} else if (currentTag < Led.ItemTag.tag_Small_Bell) {
 			currentTag = Led.ItemTag.tag_Big_Apple4;
 		}
 
@@ -544,7 +544,7 @@ public class GameScript : AdScript
 			buttonIndex = 2;
 		} else if (currentTag == Led.ItemTag.tag_Big_Watermelon || currentTag == Led.ItemTag.tag_Small_Watermelon) {
 			buttonIndex = 3;
-		} else if (currentTag == Led.ItemTag.tag_Big_Bell || currentTag == Led.ItemTag.tag_Big_Bell2 || currentTag == 0) {
+		} else if (currentTag == Led.ItemTag.tag_Big_Bell || currentTag == Led.ItemTag.tag_Big_Bell2 || currentTag == Led.ItemTag.tag_Small_Bell) {
 			buttonIndex = 4;
 		} else if (currentTag == Led.ItemTag.tag_Big_Coconut || currentTag == Led.ItemTag.tag_Big_Coconut2 || currentTag == Led.ItemTag.tag_Small_Coconut) {
 			buttonIndex = 5;
