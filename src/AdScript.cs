@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using Heyzap;
 using AppTrackerUnitySDK;
-using System.Xml.Serialization;
 
 /// <summary>
 /// Takes a type argument and keeps nothing, so it acts only as a marker attribute.

@@ -36,7 +36,7 @@ public class ButtonMoreScript : MonoBehaviour
 		string imgGameScr=string.Empty;
 		obj.TryGetValue (XMLParse.GAME_IMAGE_KEY, out imgGameScr);
 	
-		//Is_Ivalid
+		//Is_Invalid
 	
 		string isInvalid=string.Empty;
 		obj.TryGetValue (XMLParse.GAME_INVALID_KEY, out isInvalid);
