@@ -11,7 +11,7 @@ using UnityEngine.UI;
 using Xunit;
 using Random = UnityEngine.Random;
 
-// Each job through the scene that the player builds and the first commit's scripts. Seeds give
+// What the game does, through the scene that the player builds and the game's scripts. Seeds give
 // known draws: 7 lands on the small apple, 0 on the small 77, 3 on the big apple 3 (5x), 146 on the
 // big bar, 1 on the big apple, 50 on a change with three shots, 8 on a change with xi. Seeded
 // before big/small, 1 draws big and 0 small.
